@@ -882,7 +882,6 @@ namespace Tordatro
             _params = _params + "&maxDealPurchase=" + maxDealPurchase;
             _params = _params + "&instantDeal=" + instantDeal;
             _params = _params + "&forceCouponClosed=" + forceCouponClosed;
-            _params = "";
             _method = "doDeals_NewDeal";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -929,7 +928,6 @@ namespace Tordatro
             _params = _params + "&maxDealPurchase=" + maxDealPurchase;
             _params = _params + "&instantDeal=" + instantDeal;
             _params = _params + "&forceCouponClosed=" + forceCouponClosed;
-            _params = "";
             _method = "doDeals_UpdateDeal";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -1103,7 +1101,7 @@ namespace Tordatro
         {
             string _params = "init=" + init;
             _params = _params + "&end=" + end;
-            _method = "doDeals_DealsStats";
+            _method = "doDeals_ManageDealsStats";
             return Call_Tordatro_Api_V1(_params);
         }
 
@@ -1388,7 +1386,7 @@ namespace Tordatro
         public string doBot_DisableTrigger(int id)
         {
             string _params = "id=" + id;
-            _method = "doBot_EnableTrigger";
+            _method = "doBot_DisableTrigger";
             return Call_Tordatro_Api_V1(_params);
         }
 
@@ -1450,7 +1448,7 @@ namespace Tordatro
             _params = _params + "&status=" + status;
             _params = _params + "&init=" + init;
             _params = _params + "&end=" + end;
-            _method = "doBot_GetNumServices";
+            _method = "doBot_GetLogsByAccount";
             return Call_Tordatro_Api_V1(_params);
         }
 
@@ -1459,7 +1457,7 @@ namespace Tordatro
             string _params = "id=" + id;
             _params = _params + "&init=" + init;
             _params = _params + "&end=" + end;
-            _method = "doBot_GetNumServices";
+            _method = "doBot_GetTriggerLogsByDateStatistics";
             return Call_Tordatro_Api_V1(_params);
         }
 
@@ -1467,7 +1465,7 @@ namespace Tordatro
         {
             string _params = "init=" + init;
             _params = _params + "&end=" + end;
-            _method = "doBot_GetNumServices";
+            _method = "doBot_GetMonthlyLogsByDateStatistics";
             return Call_Tordatro_Api_V1(_params);
         }
 
@@ -1996,19 +1994,19 @@ namespace Tordatro
             {
                 case "json":
                     if (_includeOutHeader)
-                        response.Headers.Add("Content-type", "application/json");
+                        response.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
                     output = _output;
                     break;
 
                 case "xml":
                     if (_includeOutHeader)
-                        response.Headers.Add("Content-type", "text/xml");
+                        response.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("text/xml");
                     output = _output;
                     break;
 
                 case "serialized":
                     if (_includeOutHeader)
-                        response.Headers.Add("Content-type", "text/plain");
+                        response.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("text/plain");
                     output = _output;
                     break;
 

@@ -91,6 +91,7 @@ namespace Tordatro.Tests
             Sent(api.doMail_AddGroup("Ofertas y avisos"), "doMail_AddGroup", "title=Ofertas y avisos");
 
             api.ResponseFormat = "json";
+            api.OutputHeader = true;
             var json = JsonDocument.Parse(api.doMail_DeleteGroup(8)).RootElement;
             Assert.Equal("doMail_DeleteGroup", json.GetProperty("method").GetString());
             Assert.Equal("8", json.GetProperty("id").GetString());
@@ -139,6 +140,10 @@ namespace Tordatro.Tests
         public void Deals()
         {
             var api = LoggedIn();
+            var date = new DateTime(2027, 2, 1);
+            Sent(api.doDeals_NewDeal("Pizza", "pizza.example", 9.5f, 20, 3, "Letra", "Masa fina", "Condiciones", 0, 0, "pizza", "Pizza al horno", 1, date,
+                false, "", 2, 0, "N", date, date, "Dos pizzas", slideimage3: "s3.png"), "doDeals_NewDeal",
+                "name=Pizza", "value=" + 9.5f, "realValue=20", "expiryDate=" + date, "isVideo=False", "forceCouponClosed=N", "description=Dos pizzas", "slideimage3=s3.png");
             Sent(api.doDeals_GetDeals(0, 10, "A", "2027-01-01", "2027-01-31", "pizza"), "doDeals_GetDeals",
                 "init=0", "end=10", "status=A", "initDate=2027-01-01", "endDate=2027-01-31", "search=pizza");
             Sent(api.doDeals_Deal_Disable(4), "doDeals_Deal_Disable", "id=4");
@@ -174,9 +179,11 @@ namespace Tordatro.Tests
             var api = LoggedIn();
             Sent(api.doBot_UpdateTrigger(3, 6, 7, true, "hora", "correo", "Diario"), "doBot_UpdateTrigger", "conditionid=6", "actionid=7", "conditionAttrs=hora", "description=Diario");
             Sent(api.doBot_EnableTrigger(3), "doBot_EnableTrigger", "id=3");
+            Sent(api.doBot_DisableTrigger(3), "doBot_DisableTrigger", "id=3");
             Sent(api.doBot_QueueTrigger(3), "doBot_QueueTrigger", "id=3");
             Sent(api.doBot_PopTrigger(), "doBot_PopTrigger", "limit=100");
             Sent(api.doBot_CreateTriggerLog(3, false, "fallo"), "doBot_CreateTriggerLog", "status=False", "log=fallo");
+            Sent(api.doBot_GetLogsByAccount(2, "2027-01-01", "2027-01-31", "ok", 0, 10), "doBot_GetLogsByAccount", "id=2", "initDate=2027-01-01", "status=ok");
         }
 
         [Fact]
