@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -100,8 +101,8 @@ namespace Tordatro
             {
                 _clientId = clientId;
                 _clientSecret = clientSecret;
-                _apiUrl = _apiUrl + "/v" + _version + "/";
             }
+            _apiUrl = _apiUrl + "/v" + _version + "/";
         }
 
         public DoAPI()
@@ -120,8 +121,8 @@ namespace Tordatro
             try
             {
                 // Invoca al servidor papá para que te proporcione las claves de acceso
-                string _params = "user=" + user;
-                _params = _params + "&pass=" + password;
+                string _params = "user=" + WebUtility.UrlEncode(user);
+                _params = _params + "&pass=" + WebUtility.UrlEncode(password);
                 _method = "login";
 
                 XmlDocument xd = new XmlDocument();
@@ -175,7 +176,7 @@ namespace Tordatro
             string _params = "title=";
             if (title != null && title != "")
             {
-                _params = "title=" + title;
+                _params = "title=" + WebUtility.UrlEncode(title);
             }
             _method = "doMail_AddGroup";
             return Call_Tordatro_Api_V1(_params);
@@ -186,7 +187,7 @@ namespace Tordatro
             string _params = "title=";
             if (title != null && title != "")
             {
-                _params = "title=" + title;
+                _params = "title=" + WebUtility.UrlEncode(title);
             }
             if (id > 0)
             {
@@ -212,7 +213,7 @@ namespace Tordatro
             string _params = "";
             if (email != null && email != "")
             {
-                _params = "email=" + email;
+                _params = "email=" + WebUtility.UrlEncode(email);
             }
             _method = "doMail_AddSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -223,7 +224,7 @@ namespace Tordatro
             string _params = "";
             if (email != null && email != "")
             {
-                _params = "email=" + email;
+                _params = "email=" + WebUtility.UrlEncode(email);
             }
             _method = "doMail_IsSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -238,7 +239,7 @@ namespace Tordatro
             }
             if (email != null && email != "")
             {
-                _params = _params + "&email=" + email;
+                _params = _params + "&email=" + WebUtility.UrlEncode(email);
             }
             _method = "doMail_GetSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -260,7 +261,7 @@ namespace Tordatro
             string _params = "";
             if (email != null && email != "")
             {
-                _params = "email=" + email;
+                _params = "email=" + WebUtility.UrlEncode(email);
             }
             _method = "doMail_DeleteSubscriberEmail";
             return Call_Tordatro_Api_V1(_params);
@@ -321,15 +322,15 @@ namespace Tordatro
             }
             if (subject != null && subject != "")
             {
-                _params = _params + "&subject=" + subject;
+                _params = _params + "&subject=" + WebUtility.UrlEncode(subject);
             }
             if (html != null && html != "")
             {
-                _params = _params + "&html=" + html;
+                _params = _params + "&html=" + WebUtility.UrlEncode(html);
             }
             if (plaintext != null && plaintext != "")
             {
-                _params = _params + "&plaintext=" + plaintext;
+                _params = _params + "&plaintext=" + WebUtility.UrlEncode(plaintext);
             }
             if (publishOnRss != null && publishOnRss != "")
             {
@@ -369,15 +370,15 @@ namespace Tordatro
             }
             if (subject != null && subject != "")
             {
-                _params = _params + "&subject=" + subject;
+                _params = _params + "&subject=" + WebUtility.UrlEncode(subject);
             }
             if (html != null && html != "")
             {
-                _params = _params + "&html=" + html;
+                _params = _params + "&html=" + WebUtility.UrlEncode(html);
             }
             if (plaintext != null && plaintext != "")
             {
-                _params = _params + "&plaintext=" + plaintext;
+                _params = _params + "&plaintext=" + WebUtility.UrlEncode(plaintext);
             }
             if (publishOnRss != null && publishOnRss != "")
             {
@@ -397,7 +398,7 @@ namespace Tordatro
             string _params = "";
             if (name != null && name != "")
             {
-                _params = "name=" + name;
+                _params = "name=" + WebUtility.UrlEncode(name);
             }
             _method = "doMail_AddCampaign";
             return Call_Tordatro_Api_V1(_params);
@@ -571,27 +572,27 @@ namespace Tordatro
         {
             string _params = "accountid=" + accountid;
             _params = _params + "&formid=" + formid;
-            _params = _params + "&name=" + name;
-            _params = _params + "&description=" + description;
+            _params = _params + "&name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
             _params = _params + "&userId=" + userId;
-            _params = _params + "&content=" + content;
+            _params = _params + "&content=" + WebUtility.UrlEncode(content);
             _params = _params + "&type=" + type;
-            _params = _params + "&url=" + url;
-            _params = _params + "&urlLogo=" + urlLogo;
-            _params = _params + "&urlMessage=" + urlMessage;
-            _params = _params + "&urlBack=" + urlBack;
-            _params = _params + "&urlStyle=" + urlStyle;
-            _params = _params + "&messagedescription=" + messagedescription;
-            _params = _params + "&messageStyle=" + messageStyle;
-            _params = _params + "&emails=" + emails;
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
+            _params = _params + "&urlLogo=" + WebUtility.UrlEncode(urlLogo);
+            _params = _params + "&urlMessage=" + WebUtility.UrlEncode(urlMessage);
+            _params = _params + "&urlBack=" + WebUtility.UrlEncode(urlBack);
+            _params = _params + "&urlStyle=" + WebUtility.UrlEncode(urlStyle);
+            _params = _params + "&messagedescription=" + WebUtility.UrlEncode(messagedescription);
+            _params = _params + "&messageStyle=" + WebUtility.UrlEncode(messageStyle);
+            _params = _params + "&emails=" + WebUtility.UrlEncode(emails);
             _params = _params + "&followUp=" + followUp;
             _params = _params + "&deleted=" + deleted;
-            _params = _params + "&style=" + style;
+            _params = _params + "&style=" + WebUtility.UrlEncode(style);
             _params = _params + "&canRepeatData=" + canRepeatData;
             _params = _params + "&history=" + history;
             _params = _params + "&sourceform=" + sourceform;
-            _params = _params + "&urlok=" + urlok;
-            _params = _params + "&urlko=" + urlko;
+            _params = _params + "&urlok=" + WebUtility.UrlEncode(urlok);
+            _params = _params + "&urlko=" + WebUtility.UrlEncode(urlko);
             _params = _params + "&confirmationTemplate=" + confirmationTemplate;
             _params = _params + "&active=" + active;
             _params = _params + "&isdefault=" + isdefault;
@@ -617,7 +618,7 @@ namespace Tordatro
             string _params = "accountid=" + accountid;
             _params = _params + "&formid=" + formid;
             _params = _params + "&count=" + count;
-            _params = _params + "&searchText=" + searchText;
+            _params = _params + "&searchText=" + WebUtility.UrlEncode(searchText);
             _params = _params + "&rows=" + rows;
             _params = _params + "&filter=" + filter;
             _params = _params + "&order=" + order;
@@ -626,7 +627,8 @@ namespace Tordatro
             _params = _params + "&initDate=" + initDate;
             _params = _params + "&endDate=" + endDate;
             _params = _params + "&rand=" + rand;
-            _params = _params + "&limitPagination=" + initPagination;
+            _params = _params + "&initPagination=" + initPagination;
+            _params = _params + "&limitPagination=" + limitPagination;
             _method = "doForms_SearchReports";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -694,7 +696,7 @@ namespace Tordatro
             )
         {
             string _params = "id=" + id;
-            _params = _params + "&searchText=" + searchText;
+            _params = _params + "&searchText=" + WebUtility.UrlEncode(searchText);
             _params = _params + "&rows=" + rows;
             _params = _params + "&filter=" + filter;
             _params = _params + "&order=" + order;
@@ -773,7 +775,7 @@ namespace Tordatro
         private string doForms_GetFormDataWithSubscribers(string ids)
         {
             string _params = "ids=" + ids;
-            _method = "doforms_Form_Copy";
+            _method = "doForms_GetFormDataWithSubscribers";
             return Call_Tordatro_Api_V1(_params);
         }
 
@@ -787,28 +789,28 @@ namespace Tordatro
         private string doforms_MarkFormDataAsUnRead(int id)
         {
             string _params = "id=" + id;
-            _method = "doforms_MarkFormDataAsRead";
+            _method = "doforms_MarkFormDataAsUnRead";
             return Call_Tordatro_Api_V1(_params);
         }
 
         private string doForms_Save(int id, string name, string description, string encoded, int type, string url, string urlLogo, string urlMessage, string urlBack, string urlStyle, string emails, int followUp, string encodedGeneral, bool canRepeatData, string urlok, string urlko, int template)
         {
             string _params = "id=" + id;
-            _params = _params + "&name=" + name;
-            _params = _params + "&description=" + description;
-            _params = _params + "&encoded=" + encoded;
+            _params = _params + "&name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
+            _params = _params + "&encoded=" + WebUtility.UrlEncode(encoded);
             _params = _params + "&type=" + type;
-            _params = _params + "&url=" + url;
-            _params = _params + "&urlLogo=" + urlLogo;
-            _params = _params + "&urlMessage=" + urlMessage;
-            _params = _params + "&urlBack=" + urlBack;
-            _params = _params + "&urlStyle=" + urlStyle;
-            _params = _params + "&emails=" + emails;
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
+            _params = _params + "&urlLogo=" + WebUtility.UrlEncode(urlLogo);
+            _params = _params + "&urlMessage=" + WebUtility.UrlEncode(urlMessage);
+            _params = _params + "&urlBack=" + WebUtility.UrlEncode(urlBack);
+            _params = _params + "&urlStyle=" + WebUtility.UrlEncode(urlStyle);
+            _params = _params + "&emails=" + WebUtility.UrlEncode(emails);
             _params = _params + "&followUp=" + followUp;
-            _params = _params + "&encodedGeneral=" + encodedGeneral;
+            _params = _params + "&encodedGeneral=" + WebUtility.UrlEncode(encodedGeneral);
             _params = _params + "&canRepeatData=" + canRepeatData;
-            _params = _params + "&urlok=" + urlok;
-            _params = _params + "&urlko=" + urlko;
+            _params = _params + "&urlok=" + WebUtility.UrlEncode(urlok);
+            _params = _params + "&urlko=" + WebUtility.UrlEncode(urlko);
             _params = _params + "&template=" + template;
             _method = "doForms_Save";
             return Call_Tordatro_Api_V1(_params);
@@ -817,10 +819,10 @@ namespace Tordatro
         private string doForms_SaveTemplate(int id, string name, string encoded, string encodedGeneral, string style)
         {
             string _params = "id=" + id;
-            _params = _params + "&name=" + name;
-            _params = _params + "&encoded=" + encoded;
-            _params = _params + "&encodedGeneral=" + encodedGeneral;
-            _params = _params + "&style=" + style;
+            _params = _params + "&name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&encoded=" + WebUtility.UrlEncode(encoded);
+            _params = _params + "&encodedGeneral=" + WebUtility.UrlEncode(encodedGeneral);
+            _params = _params + "&style=" + WebUtility.UrlEncode(style);
             _method = "doForms_SaveTemplate";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -850,14 +852,14 @@ namespace Tordatro
             string status = null, int minUserLimit = 0, int maxUserLimit = 0, string person = null, string phoneNo = null, string address = null
             )
         {
-            string _params = "name=" + name;
-            _params = _params + "&url=" + url;
-            _params = _params + "&description=" + description;
+            string _params = "name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
             _params = _params + "&startDate=" + startDate;
             _params = _params + "&endDate=" + endDate;
-            _params = _params + "&image=" + image;
-            _params = _params + "&slideimage=" + slideimage;
-            _params = _params + "&slideimage2=" + slideimage2;
+            _params = _params + "&image=" + WebUtility.UrlEncode(image);
+            _params = _params + "&slideimage=" + WebUtility.UrlEncode(slideimage);
+            _params = _params + "&slideimage2=" + WebUtility.UrlEncode(slideimage2);
             _params = _params + "&&slideimage3=" + slideimage3;
             _params = _params + "&value=" + value;
             _params = _params + "&status=" + status;
@@ -865,20 +867,20 @@ namespace Tordatro
             _params = _params + "&maxUserLimit=" + maxUserLimit;
             _params = _params + "&realValue=" + realValue;
             _params = _params + "&category=" + category;
-            _params = _params + "&person=" + person;
-            _params = _params + "&phoneNo=" + phoneNo;
-            _params = _params + "&address=" + address;
-            _params = _params + "&finePrints=" + finePrints;
-            _params = _params + "&highlights=" + highlights;
-            _params = _params + "&termsAndCondition=" + termsAndCondition;
+            _params = _params + "&person=" + WebUtility.UrlEncode(person);
+            _params = _params + "&phoneNo=" + WebUtility.UrlEncode(phoneNo);
+            _params = _params + "&address=" + WebUtility.UrlEncode(address);
+            _params = _params + "&finePrints=" + WebUtility.UrlEncode(finePrints);
+            _params = _params + "&highlights=" + WebUtility.UrlEncode(highlights);
+            _params = _params + "&termsAndCondition=" + WebUtility.UrlEncode(termsAndCondition);
             _params = _params + "&payCaptureStatus=" + payCaptureStatus;
             _params = _params + "&sideDeal=" + sideDeal;
-            _params = _params + "&metaKeywords=" + metaKeywords;
-            _params = _params + "&metaDescription=" + metaDescription;
+            _params = _params + "&metaKeywords=" + WebUtility.UrlEncode(metaKeywords);
+            _params = _params + "&metaDescription=" + WebUtility.UrlEncode(metaDescription);
             _params = _params + "&mainDeal=" + mainDeal;
             _params = _params + "&expiryDate=" + expiryDate;
             _params = _params + "&isVideo=" + isVideo;
-            _params = _params + "&embedCode=" + embedCode;
+            _params = _params + "&embedCode=" + WebUtility.UrlEncode(embedCode);
             _params = _params + "&maxDealPurchase=" + maxDealPurchase;
             _params = _params + "&instantDeal=" + instantDeal;
             _params = _params + "&forceCouponClosed=" + forceCouponClosed;
@@ -896,14 +898,14 @@ namespace Tordatro
             )
         {
             string _params = "id=" + id;
-            _params = _params + "&name=" + name;
-            _params = _params + "&url=" + url;
-            _params = _params + "&description=" + description;
+            _params = _params + "&name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
             _params = _params + "&startDate=" + startDate;
             _params = _params + "&endDate=" + endDate;
-            _params = _params + "&image=" + image;
-            _params = _params + "&slideimage=" + slideimage;
-            _params = _params + "&slideimage2=" + slideimage2;
+            _params = _params + "&image=" + WebUtility.UrlEncode(image);
+            _params = _params + "&slideimage=" + WebUtility.UrlEncode(slideimage);
+            _params = _params + "&slideimage2=" + WebUtility.UrlEncode(slideimage2);
             _params = _params + "&&slideimage3=" + slideimage3;
             _params = _params + "&value=" + value;
             _params = _params + "&status=" + status;
@@ -911,20 +913,20 @@ namespace Tordatro
             _params = _params + "&maxUserLimit=" + maxUserLimit;
             _params = _params + "&realValue=" + realValue;
             _params = _params + "&category=" + category;
-            _params = _params + "&person=" + person;
-            _params = _params + "&phoneNo=" + phoneNo;
-            _params = _params + "&address=" + address;
-            _params = _params + "&finePrints=" + finePrints;
-            _params = _params + "&highlights=" + highlights;
-            _params = _params + "&termsAndCondition=" + termsAndCondition;
+            _params = _params + "&person=" + WebUtility.UrlEncode(person);
+            _params = _params + "&phoneNo=" + WebUtility.UrlEncode(phoneNo);
+            _params = _params + "&address=" + WebUtility.UrlEncode(address);
+            _params = _params + "&finePrints=" + WebUtility.UrlEncode(finePrints);
+            _params = _params + "&highlights=" + WebUtility.UrlEncode(highlights);
+            _params = _params + "&termsAndCondition=" + WebUtility.UrlEncode(termsAndCondition);
             _params = _params + "&payCaptureStatus=" + payCaptureStatus;
             _params = _params + "&sideDeal=" + sideDeal;
-            _params = _params + "&metaKeywords=" + metaKeywords;
-            _params = _params + "&metaDescription=" + metaDescription;
+            _params = _params + "&metaKeywords=" + WebUtility.UrlEncode(metaKeywords);
+            _params = _params + "&metaDescription=" + WebUtility.UrlEncode(metaDescription);
             _params = _params + "&mainDeal=" + mainDeal;
             _params = _params + "&expiryDate=" + expiryDate;
             _params = _params + "&isVideo=" + isVideo;
-            _params = _params + "&embedCode=" + embedCode;
+            _params = _params + "&embedCode=" + WebUtility.UrlEncode(embedCode);
             _params = _params + "&maxDealPurchase=" + maxDealPurchase;
             _params = _params + "&instantDeal=" + instantDeal;
             _params = _params + "&forceCouponClosed=" + forceCouponClosed;
@@ -960,7 +962,7 @@ namespace Tordatro
             _params = _params + "&status=" + status;
             _params = _params + "&initDate=" + initDate;
             _params = _params + "&endDate=" + endDate;
-            _params = _params + "&search=" + search;
+            _params = _params + "&search=" + WebUtility.UrlEncode(search);
             _method = "doDeals_GetDeals";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -970,7 +972,7 @@ namespace Tordatro
             string _params = "status=" + status;
             _params = _params + "&initDate=" + initDate;
             _params = _params + "&endDate=" + endDate;
-            _params = _params + "&search=" + search;
+            _params = _params + "&search=" + WebUtility.UrlEncode(search);
             _method = "doDeals_GetNumDeals";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -980,7 +982,7 @@ namespace Tordatro
             string _params = "id=" + id;
             _params = _params + "&transactionStatus=" + transactionStatus;
             _params = _params + "&code=" + code;
-            _params = _params + "&user=" + user;
+            _params = _params + "&user=" + WebUtility.UrlEncode(user);
             _params = _params + "&initDate=" + initDate;
             _params = _params + "&endDate=" + endDate;
             _params = _params + "&init=" + init;
@@ -994,7 +996,7 @@ namespace Tordatro
             string _params = "id=" + id;
             _params = _params + "&transactionStatus=" + transactionStatus;
             _params = _params + "&code=" + code;
-            _params = _params + "&user=" + user;
+            _params = _params + "&user=" + WebUtility.UrlEncode(user);
             _params = _params + "&initDate=" + initDate;
             _params = _params + "&endDate=" + endDate;
             _method = "doDeals_GetNumTransactions";
@@ -1138,19 +1140,19 @@ namespace Tordatro
             string status = "A", string latitude = "", string longitude = "", int createdby = 1)
         {
             string _params = "accountid=" + accountid;
-            _params = _params + "&username=" + username;
-            _params = _params + "&firstname=" + firstname;
-            _params = _params + "&lastname=" + lastname;
-            _params = _params + "&email=" + email;
-            _params = _params + "&mobile=" + mobile;
-            _params = _params + "&shopname=" + shopname;
-            _params = _params + "&address=" + address;
-            _params = _params + "&city=" + city;
+            _params = _params + "&username=" + WebUtility.UrlEncode(username);
+            _params = _params + "&firstname=" + WebUtility.UrlEncode(firstname);
+            _params = _params + "&lastname=" + WebUtility.UrlEncode(lastname);
+            _params = _params + "&email=" + WebUtility.UrlEncode(email);
+            _params = _params + "&mobile=" + WebUtility.UrlEncode(mobile);
+            _params = _params + "&shopname=" + WebUtility.UrlEncode(shopname);
+            _params = _params + "&address=" + WebUtility.UrlEncode(address);
+            _params = _params + "&city=" + WebUtility.UrlEncode(city);
             _params = _params + "&status=" + status;
             _params = _params + "&latitude=" + latitude;
             _params = _params + "&longitude=" + longitude;
             _params = _params + "&createdby=" + createdby;
-            _params = _params + "&url=" + url;
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
             _params = _params + "&cp=" + cp;
             _params = _params + "&cif=" + cif;
             _params = _params + "&alias=" + alias;
@@ -1163,17 +1165,17 @@ namespace Tordatro
             string url, string cp, string cif, string alias)
         {
             string _params = "accountid=" + accountid;
-            _params = _params + "&username=" + username;
-            _params = _params + "&firstname=" + firstname;
-            _params = _params + "&lastname=" + lastname;
-            _params = _params + "&email=" + email;
-            _params = _params + "&mobile=" + mobile;
-            _params = _params + "&shopname=" + shopname;
-            _params = _params + "&address=" + address;
-            _params = _params + "&city=" + city;
+            _params = _params + "&username=" + WebUtility.UrlEncode(username);
+            _params = _params + "&firstname=" + WebUtility.UrlEncode(firstname);
+            _params = _params + "&lastname=" + WebUtility.UrlEncode(lastname);
+            _params = _params + "&email=" + WebUtility.UrlEncode(email);
+            _params = _params + "&mobile=" + WebUtility.UrlEncode(mobile);
+            _params = _params + "&shopname=" + WebUtility.UrlEncode(shopname);
+            _params = _params + "&address=" + WebUtility.UrlEncode(address);
+            _params = _params + "&city=" + WebUtility.UrlEncode(city);
             _params = _params + "&latitude=" + latitude;
             _params = _params + "&longitude=" + longitude;
-            _params = _params + "&url=" + url;
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
             _params = _params + "&cp=" + cp;
             _params = _params + "&cif=" + cif;
             _params = _params + "&alias=" + alias;
@@ -1188,12 +1190,12 @@ namespace Tordatro
         public string doBot_NewService(string name, string description, bool enabled, int productId,
             string url, string image, int linked = 0, int shared = 0)
         {
-            string _params = "name=" + name;
-            _params = _params + "&description=" + description;
+            string _params = "name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
             _params = _params + "&enabled=" + enabled;
             _params = _params + "&productId=" + productId;
-            _params = _params + "&url=" + url;
-            _params = _params + "&image=" + image;
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
+            _params = _params + "&image=" + WebUtility.UrlEncode(image);
             _params = _params + "&linked=" + linked;
             _params = _params + "&shared=" + shared;
             _method = "doBot_NewService";
@@ -1205,12 +1207,12 @@ namespace Tordatro
             string url, string image, int linked = 0, int shared = 0)
         {
             string _params = "id=" + id;
-            _params = _params + "&name=" + name;
-            _params = _params + "&description=" + description;
+            _params = _params + "&name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
             _params = _params + "&enabled=" + enabled;
             _params = _params + "&productId=" + productId;
-            _params = _params + "&url=" + url;
-            _params = _params + "&image=" + image;
+            _params = _params + "&url=" + WebUtility.UrlEncode(url);
+            _params = _params + "&image=" + WebUtility.UrlEncode(image);
             _params = _params + "&linked=" + linked;
             _params = _params + "&shared=" + shared;
             _method = "doBot_UpdateService";
@@ -1344,9 +1346,9 @@ namespace Tordatro
             _params = _params + "&conditionid=" + conditionid;
             _params = _params + "&actionid=" + actionid;
             _params = _params + "&enabled=" + enabled;
-            _params = _params + "&conditionAttrs=" + conditionAttrs;
-            _params = _params + "&actionAttrs=" + actionAttrs;
-            _params = _params + "&description=" + description;
+            _params = _params + "&conditionAttrs=" + WebUtility.UrlEncode(conditionAttrs);
+            _params = _params + "&actionAttrs=" + WebUtility.UrlEncode(actionAttrs);
+            _params = _params + "&description=" + WebUtility.UrlEncode(description);
             _method = "doBot_UpdateTrigger";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -1418,7 +1420,7 @@ namespace Tordatro
         {
             string _params = "id=" + id;
             _params = _params + "&status=" + status;
-            _params = _params + "&log=" + log;
+            _params = _params + "&log=" + WebUtility.UrlEncode(log);
             _method = "doBot_CreateTriggerLog";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -1569,8 +1571,8 @@ namespace Tordatro
 
         public string doAccount_UpdateAccesses(string link, string title)
         {
-            string _params = "link=" + link;
-            _params = _params + "&title=" + title;
+            string _params = "link=" + WebUtility.UrlEncode(link);
+            _params = _params + "&title=" + WebUtility.UrlEncode(title);
             _method = "doAccount_UpdateAccesses";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -1606,8 +1608,8 @@ namespace Tordatro
         public string doAccount_Login(string user, string password)
         {
             string _params = "";
-            _params = "user=" + user;
-            _params = _params + "&pass=" + password;
+            _params = "user=" + WebUtility.UrlEncode(user);
+            _params = _params + "&pass=" + WebUtility.UrlEncode(password);
             _method = "doAccount_Login";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -1615,12 +1617,12 @@ namespace Tordatro
         public string doAccount_Register(string email, string password, string company, string phone, string name, string surnames, string language, string accountparentid)
         {
             string _params = "";
-            _params = "email=" + email;
-            _params = _params + "&password=" + password;
-            _params = _params + "&company=" + company;
-            _params = _params + "&phone=" + phone;
-            _params = _params + "&name=" + name;
-            _params = _params + "&surnames=" + surnames;
+            _params = "email=" + WebUtility.UrlEncode(email);
+            _params = _params + "&password=" + WebUtility.UrlEncode(password);
+            _params = _params + "&company=" + WebUtility.UrlEncode(company);
+            _params = _params + "&phone=" + WebUtility.UrlEncode(phone);
+            _params = _params + "&name=" + WebUtility.UrlEncode(name);
+            _params = _params + "&surnames=" + WebUtility.UrlEncode(surnames);
             _params = _params + "&language=" + language;
             _params = _params + "&accountparentid=" + accountparentid;
             _method = "doAccount_Register";
@@ -1630,7 +1632,7 @@ namespace Tordatro
         public string doAccount_RememberPassword(string email)
         {
             string _params = "";
-            _params = "email=" + email;
+            _params = "email=" + WebUtility.UrlEncode(email);
             _method = "doAccount_RememberPassword";
             return Call_Tordatro_Api_V1(_params);
         }
@@ -1667,7 +1669,7 @@ namespace Tordatro
             string _params = "title=";
             if (title != null && title != "")
             {
-                _params = "title=" + title;
+                _params = "title=" + WebUtility.UrlEncode(title);
             }
             _method = "doSms_AddGroup";
             return Call_Tordatro_Api_V1(_params);
@@ -1678,7 +1680,7 @@ namespace Tordatro
             string _params = "title=";
             if (title != null && title != "")
             {
-                _params = "title=" + title;
+                _params = "title=" + WebUtility.UrlEncode(title);
             }
             if (id > 0)
             {
@@ -1704,7 +1706,7 @@ namespace Tordatro
             string _params = "";
             if (mobile != null && mobile != "")
             {
-                _params = "mobile=" + mobile;
+                _params = "mobile=" + WebUtility.UrlEncode(mobile);
             }
             _method = "doSms_AddSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -1715,7 +1717,7 @@ namespace Tordatro
             string _params = "";
             if (mobile != null && mobile != "")
             {
-                _params = "mobile=" + mobile;
+                _params = "mobile=" + WebUtility.UrlEncode(mobile);
             }
             _method = "doSms_IsSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -1730,7 +1732,7 @@ namespace Tordatro
             }
             if (mobile != null && mobile != "")
             {
-                _params = _params + "&mobile=" + mobile;
+                _params = _params + "&mobile=" + WebUtility.UrlEncode(mobile);
             }
             _method = "doSms_GetSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -1752,7 +1754,7 @@ namespace Tordatro
             string _params = "";
             if (mobile != null && mobile != "")
             {
-                _params = "mobile=" + mobile;
+                _params = "mobile=" + WebUtility.UrlEncode(mobile);
             }
             _method = "doSms_DeleteSubscriberMobile";
             return Call_Tordatro_Api_V1(_params);
@@ -1801,11 +1803,11 @@ namespace Tordatro
             }
             if (message != null && message != "")
             {
-                _params = _params + "&message=" + message;
+                _params = _params + "&message=" + WebUtility.UrlEncode(message);
             }
             if (description != null && description != "")
             {
-                _params = _params + "&description=" + description;
+                _params = _params + "&description=" + WebUtility.UrlEncode(description);
             }
             _method = "doSms_SendSMS";
             return Call_Tordatro_Api_V1(_params);
@@ -1824,11 +1826,11 @@ namespace Tordatro
             }
             if (message != null && message != "")
             {
-                _params = _params + "&message=" + message;
+                _params = _params + "&message=" + WebUtility.UrlEncode(message);
             }
             if (description != null && description != "")
             {
-                _params = _params + "&description=" + description;
+                _params = _params + "&description=" + WebUtility.UrlEncode(description);
             }
             _method = "doSms_SendSMSToSubscriber";
             return Call_Tordatro_Api_V1(_params);
@@ -1843,15 +1845,15 @@ namespace Tordatro
             }
             if (phones.Length > 0)
             {
-                _params = _params + "&phones=" + string.Join(";", phones);
+                _params = _params + "&phones=" + WebUtility.UrlEncode(string.Join(";", phones));
             }
             if (message != null && message != "")
             {
-                _params = _params + "&message=" + message;
+                _params = _params + "&message=" + WebUtility.UrlEncode(message);
             }
             if (description != null && description != "")
             {
-                _params = _params + "&description=" + description;
+                _params = _params + "&description=" + WebUtility.UrlEncode(description);
             }
             _params = _params + "&sendDate=" + sendDate;
             _method = "doSms_SendSMS_Phones";
@@ -1863,7 +1865,7 @@ namespace Tordatro
             string _params = "";
             if (name != null && name != "")
             {
-                _params = "name=" + name;
+                _params = "name=" + WebUtility.UrlEncode(name);
             }
             _method = "doSms_AddCampaign";
             return Call_Tordatro_Api_V1(_params);
@@ -1937,7 +1939,7 @@ namespace Tordatro
 
             // Generamos el resto de paramentros y el sign.
             var _sign = _clientId + _responseFormat + _method + _clientSecret;
-            string query = "key=" + _clientSecret + "&output=" + _responseFormat;
+            string query = "key=" + _clientId + "&output=" + _responseFormat;
             if (_params != "")
             {
                 query = query + "&" + _params;

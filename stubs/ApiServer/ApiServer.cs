@@ -93,7 +93,7 @@ namespace Tordatro.Stubs
             }
             else
             {
-                var account = _accounts.FirstOrDefault(a => a[3] == fields.GetValueOrDefault("key"));
+                var account = _accounts.FirstOrDefault(a => a[2] == fields.GetValueOrDefault("key"));
                 if (account == null || fields.GetValueOrDefault("sign") != Sign(account[2] + output + method + account[3]))
                 {
                     context.Response.StatusCode = 403;

@@ -78,8 +78,9 @@ namespace Tordatro.Tests
         {
             var api = new DoAPI();
             api.ApiUrl = _url;
-            Assert.True(api.Login("prueba", "clave456"));
+            Assert.True(api.Login("prueba", "clave+4&56"));
             Sent(api.doAccount_GetAccounts(), "doAccount_GetAccounts");
+            Assert.Equal(new DoAPI().ApiUrl, new DoAPI("", "").ApiUrl);
         }
 
         [Fact]
@@ -88,7 +89,7 @@ namespace Tordatro.Tests
             var api = LoggedIn();
             Sent(api.doMail_AddGroup("Noticias de enero"), "doMail_AddGroup", "title=Noticias de enero", "output=xml");
             api.HttpMethod = "POST";
-            Sent(api.doMail_AddGroup("Ofertas y avisos"), "doMail_AddGroup", "title=Ofertas y avisos");
+            Sent(api.doMail_AddGroup("Ofertas & avisos"), "doMail_AddGroup", "title=Ofertas & avisos");
 
             api.ResponseFormat = "json";
             api.OutputHeader = true;
@@ -148,6 +149,9 @@ namespace Tordatro.Tests
                 "init=0", "end=10", "status=A", "initDate=2027-01-01", "endDate=2027-01-31", "search=pizza");
             Sent(api.doDeals_Deal_Disable(4), "doDeals_Deal_Disable", "id=4");
             Sent(api.doDeals_DealsStats(4, 0, 5), "doDeals_DealsStats", "id=4", "init=0", "end=5");
+            Sent(api.doDeals_ManageDealsStats(0, 5), "doDeals_ManageDealsStats", "init=0", "end=5");
+            Sent(api.doDeals_UpdateDeal(4, "Pizza", "pizza.example", 9.5f, 20, 3, "Letra", "Masa fina", "Condiciones", 0, 0, "pizza", "Pizza al horno", 1, date,
+                false, "", 2, 0, "N", date, date), "doDeals_UpdateDeal", "id=4", "name=Pizza");
         }
 
         [Fact]
@@ -184,6 +188,7 @@ namespace Tordatro.Tests
             Sent(api.doBot_PopTrigger(), "doBot_PopTrigger", "limit=100");
             Sent(api.doBot_CreateTriggerLog(3, false, "fallo"), "doBot_CreateTriggerLog", "status=False", "log=fallo");
             Sent(api.doBot_GetLogsByAccount(2, "2027-01-01", "2027-01-31", "ok", 0, 10), "doBot_GetLogsByAccount", "id=2", "initDate=2027-01-01", "status=ok");
+            Sent(api.doBot_GetTriggerLogsByDateStatistics(3, 0, 10), "doBot_GetTriggerLogsByDateStatistics", "id=3");
         }
 
         [Fact]
@@ -227,8 +232,8 @@ namespace Tordatro.Tests
             var api = LoggedIn();
             var date = new DateTime(2027, 1, 15, 10, 30, 0);
             Sent(api.doSms_SendSMS(5, "1;2", "Hola", ""), "doSms_SendSMS", "campaignId=5", "groups=1;2", "message=Hola", "description!");
-            Sent(api.doSms_SendSMS_Phones(0, new[] { "600111222", "600333444" }, "Hola", "Aviso", date), "doSms_SendSMS_Phones",
-                "campaignId=", "phones=600111222;600333444", "sendDate=" + date);
+            Sent(api.doSms_SendSMS_Phones(0, new[] { "+34600111222", "600333444" }, "Hola", "Aviso", date), "doSms_SendSMS_Phones",
+                "campaignId=", "phones=+34600111222;600333444", "sendDate=" + date);
             Sent(api.doSms_AddCampaign("Enero"), "doSms_AddCampaign", "name=Enero");
             Sent(api.doSms_GetCredits(), "doSms_GetCredits");
             Sent(api.doSms_GetTemplates(0), "doSms_GetTemplates", "category!");
